@@ -417,10 +417,10 @@ namespace PIC4052
                                                 BaudRate.ToString() }),
                                      new cProtocolFund_5566())
             {
-                ActLogic = cthChannel.eTypesActLogic.Activity,
-                ActSequence = cthChannel.eTypesActSequence.Straight,
-                Connection = cthChannel.eTypesConnection.TwoWay,
-                WriteSeq = cthChannel.eTypesWriteSequence.SendingReceiving,
+                ActLogic = cthChannel.eTypesActLogic.TransactionLike,
+                ActSequence = cthChannel.eTypesActSequence.WriteThenRead,
+                Connection = cthChannel.eTypesConnection.Permanent,
+                WriteSeq = cthChannel.eTypesWriteSequence.OneByOne,
             };
 
             Channel.Launch();
