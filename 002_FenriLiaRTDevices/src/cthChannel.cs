@@ -247,15 +247,15 @@ namespace FenriLia.RTDevices
         }
         /// <summary>
         /// With OneByOne exactly one message is taken per call; with AllAvailAtOnce the loop drains
-        /// the queue. Dequeue is called even when the queue is empty, and a null result is
-        /// tolerated.
+        /// the queue. A message is taken only when the queue holds one; otherwise it is null, which
+        /// is tolerated.
         /// </summary>
         void WriteStep()
         {
             if (WriteSeq == eTypesWriteSequence.None) throw new Exception("WriteSeq not initiallized");
             do 
             { 
-                cMessage Mess = qToWrite.Dequeue();
+                cMessage Mess = qToWrite.Count > 0 ? qToWrite.Dequeue() : null;
                 TestConsoleOut((Mess != null ? Mess.ToString() : "Empty") + ";;From Queue");
                 if (Mess != null)
                 {
