@@ -344,9 +344,10 @@ namespace PIC4052
             if (MesIn == null) return;
             // A message that arrives while no request is pending is read and then dropped.
             if (!IsSending) return;
-            DecodeMessage(MesIn);
-            // Any reply ends the wait, even one that DecodeMessage does not recognise.
+            // Any reply ends the wait, even one that DecodeMessage does not recognise. It ends
+            // before decoding, so a request that DecodeMessage sends again waits for its reply.
             IsSending = false;
+            DecodeMessage(MesIn);
         }
 
         /// <summary>
@@ -411,6 +412,8 @@ namespace PIC4052
             // The previous channel is stopped before it is replaced.
             if (Channel != null)
                 Channel.Stop();
+            // A new connection starts without the previous one's timeout.
+            IsConnectError = false;
 
             Channel = new cthChannel(new cHardwarePort_COM(new string[] {
                                                 comboBox_PortName.SelectedItem.ToString(),
