@@ -100,7 +100,7 @@ namespace PIC4052.Tests
                 Thread.Sleep(500);
                 Assert.Empty(peer.Bodies);
 
-                peer.Push(0x21);
+                peer.Push(Peer.Frame(0x21));
                 Assert.True(Until(() => peer.Bodies.Count == 1, 3000));
                 var pushed = ReadWithin(channel, 1000);
                 channel.Stop();

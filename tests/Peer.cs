@@ -37,10 +37,10 @@ namespace PIC4052.Tests
             return (byte[])coded.ToArray(typeof(byte));
         }
 
-        /// <summary>Sends a frame unasked to the connected channel.</summary>
-        public void Push(params byte[] body)
+        /// <summary>Sends bytes unasked to the connected channel.</summary>
+        public void Push(params byte[] bytes)
         {
-            client.Send(Frame(body));
+            client.Send(bytes);
         }
 
         void Serve()

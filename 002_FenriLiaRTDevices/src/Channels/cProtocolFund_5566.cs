@@ -135,9 +135,9 @@ namespace FenriLia.RTDevices.Channels
 			b2send					= (byte)((CheckSum_Encode		) | 0x80);
 	
 				Ending.Add(b2send);
-			// Unlike the first checksum byte, bit 7 is not set here, while the decoder compares
-			// against a value with bit 7 set.
-			b2send					= (byte)((CheckSum_Encode >>	7));
+			// Like the first checksum byte, bit 7 is set, as the decoder expects, so the byte never
+			// equals a control byte.
+			b2send					= (byte)((CheckSum_Encode >>	7) | 0x80);
 	
 				Ending.Add(b2send);
 				Ending.Add((byte)eConstants.EOB);
