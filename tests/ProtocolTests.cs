@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq;
-using System.Threading;
 using FenriLia.RTDevices;
 using FenriLia.RTDevices.Channels;
 using Xunit;
