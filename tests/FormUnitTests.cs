@@ -76,8 +76,7 @@ namespace PIC4052.Tests
         static Form1 Connected(Form1 form = null)
         {
             if (form == null) { form = new Form1(); form.Show(); }
-            var ports = Get<ComboBox>(form, "comboBox_PortName");
-            ports.SelectedIndex = ports.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(Unit.Link);
+            Choose(Get<ComboBox>(form, "comboBox_PortName"), Unit.Link);
             FormTests.Click(form, "button_Connect_Click");
             return form;
         }
