@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Text;
+using System.Threading;
 using FenriLia.RTDevices;
 using FenriLia.RTDevices.Channels;
 using Xunit;
@@ -11,7 +12,7 @@ namespace PIC4052.Tests
     /// <summary>A caller's transmitter whose step moves what was written to the read queue.</summary>
     class LoopTransmitter : cTransmitter
     {
-        protected override void BackThreadStep() { while (qToWrite.Count > 0) qToRead.Enqueue(qToWrite.Dequeue()); }
+        protected override void BackThreadStep() { lock (qToWrite) lock (qToRead) while (qToWrite.Count > 0) qToRead.Enqueue(qToWrite.Dequeue()); }
         public bool Start() { return LaunchThread(); }
         public void End() { StopThread(); }
     }
@@ -19,7 +20,15 @@ namespace PIC4052.Tests
     /// <summary>A caller's message parser whose step moves what was written to the read queue.</summary>
     class LoopParser : cMessageParser
     {
-        protected override void BackThreadStep() { while (qToWrite.Count > 0) qToRead.Enqueue(qToWrite.Dequeue()); }
+        protected override void BackThreadStep() { lock (qToWrite) lock (qToRead) while (qToWrite.Count > 0) qToRead.Enqueue(qToWrite.Dequeue()); }
+        public bool Start() { return LaunchThread(); }
+        public void End() { StopThread(); }
+    }
+
+    /// <summary>A caller's message transmitter whose step moves what was written to the read queue.</summary>
+    class LoopMessageTransmitter : cMessageTransmitter
+    {
+        protected override void BackThreadStep() { lock (qToWrite) lock (qToRead) while (qToWrite.Count > 0) qToRead.Enqueue(qToWrite.Dequeue()); }
         public bool Start() { return LaunchThread(); }
         public void End() { StopThread(); }
     }
@@ -79,6 +88,36 @@ namespace PIC4052.Tests
             Assert.Equal(new ArrayList { (byte)1, (byte)2 }, list);
             Assert.Equal(new byte[] { 3, 4 }, message.ToByteArray());
             Assert.Null(transmitter.Read());
+        }
+
+        [Fact]
+        public void Queues_CallerWritesAndReadsWhileTheStepMovesMessages_NothingIsLost()
+        {
+            const int count = 200000;
+            var transmitter = new LoopTransmitter { SleepDuration = TimeSpan.Zero };
+            var messages = new LoopMessageTransmitter { SleepDuration = TimeSpan.Zero };
+            var sent = new cMessage[count];
+            for (int i = 0; i < count; i++) sent[i] = new cMessage(new byte[] { (byte)i });
+            Assert.True(transmitter.Start());
+            Assert.True(messages.Start());
+
+            var writer = new Thread(() => { for (int i = 0; i < count; i++) { transmitter.Write(new ArrayList { i }); messages.Write(sent[i]); } });
+            writer.Start();
+            int lists = 0, read = 0;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while ((lists < count || read < count) && clock.ElapsedMilliseconds < 20000)
+            {
+                ArrayList list = transmitter.Read();
+                if (list != null) Assert.Equal(lists++, list[0]);
+                cMessage message = messages.Read();
+                if (message != null) Assert.Same(sent[read++], message);
+            }
+            writer.Join();
+            transmitter.End();
+            messages.End();
+
+            Assert.Equal(count, lists);
+            Assert.Equal(count, read);
         }
     }
 }

@@ -739,10 +739,9 @@ namespace FenriLia
                 {
                     lock (lockerWQ)
                     {
-                        // The lock covers only reading the reference and not the Enqueue, Dequeue
-                        // or Count calls made on the returned Queue, which is not itself
-                        // thread-safe. Callers on different threads need their own synchronisation
-                        // around those calls.
+                        // The lock covers only reading the reference. The Queue is not itself
+                        // thread-safe, so Read, Write and the background step lock the Queue
+                        // object around its Enqueue, Dequeue and Count calls.
                         return _qToWrite;
                     }
                 }
@@ -801,23 +800,26 @@ namespace FenriLia
             {
                 // Clone is shallow. The queued ArrayList is a separate list, but any
                 // reference-type elements are shared with the caller's list.
-                this.qToWrite.Enqueue((System.Collections.ArrayList)Input.Clone());
+                lock (this.qToWrite) this.qToWrite.Enqueue((System.Collections.ArrayList)Input.Clone());
                 this.TestConsoleOut("в очередь передачи трансмиттера");
             }
             public virtual System.Collections.ArrayList Read()
             //вытаскивать из очереди на получение
             {
-                // A Count check followed by Dequeue is two separate calls. If another thread
-                // empties the queue in between, Dequeue throws InvalidOperationException. An empty
+                // The Count check and Dequeue run under the queue's lock, which the background
+                // step takes too, so no other thread changes the queue in between. An empty
                 // queue returns null rather than throwing.
-                if (this.qToRead.Count > 0)
+                lock (this.qToRead)
                 {
-                    this.TestConsoleOut("из очереди получения трансмиттера");
-                    // The caller gets a clone, so changing the returned list never touches the
-                    // dequeued one.
-                    return (System.Collections.ArrayList)this.qToRead.Dequeue().Clone();
+                    if (this.qToRead.Count > 0)
+                    {
+                        this.TestConsoleOut("из очереди получения трансмиттера");
+                        // The caller gets a clone, so changing the returned list never touches the
+                        // dequeued one.
+                        return (System.Collections.ArrayList)this.qToRead.Dequeue().Clone();
+                    }
+                    else return null;
                 }
-                else return null;
             }
         }
 
@@ -834,22 +836,25 @@ namespace FenriLia
             {
                 // Only the body bytes are queued. The sender and receiver are dropped and come
                 // back as defaults on Read.
-                this.qToWrite.Enqueue(Input.ToArrayList());
+                lock (this.qToWrite) this.qToWrite.Enqueue(Input.ToArrayList());
                 this.TestConsoleOut("в очередь передачи cMessageParser");
             }
             public virtual cMessage Read()
             //вытаскивать из очереди на получение
             {
-                if (this.qToRead.Count > 0)
+                lock (this.qToRead)
                 {
-                    this.TestConsoleOut("из очереди получения cMessageParser");
-                    // Each ArrayList element is cast to byte, so a list holding anything other
-                    // than boxed bytes throws InvalidCastException here. The new message has a
-                    // default cAddress, so From and To are fresh cObjects with ID 0 and not the
-                    // original endpoints.
-                    return new cMessage(this.qToRead.Dequeue()); 
+                    if (this.qToRead.Count > 0)
+                    {
+                        this.TestConsoleOut("из очереди получения cMessageParser");
+                        // Each ArrayList element is cast to byte, so a list holding anything other
+                        // than boxed bytes throws InvalidCastException here. The new message has a
+                        // default cAddress, so From and To are fresh cObjects with ID 0 and not the
+                        // original endpoints.
+                        return new cMessage(this.qToRead.Dequeue()); 
+                    }
+                    else return null;
                 }
-                else return null;
             }
         }
         //для того, чтобы окончательно отделить передаваемые сообщения от прочих данных транспорта, созданы этот класс и его производные
@@ -924,18 +929,21 @@ namespace FenriLia
             {
                 // The same cMessage instance is queued and later returned, not a copy, so changes
                 // made by the writer after Write are visible to the reader.
-                this.qToWrite.Enqueue(Input);
+                lock (this.qToWrite) this.qToWrite.Enqueue(Input);
                 this.TestConsoleOut("в очередь передачи cMessageTransmitter");
             }
             public virtual cMessage Read()
             //вытаскивать из очереди на получение
             {
-                if (this.qToRead.Count > 0)
+                lock (this.qToRead)
                 {
-                    this.TestConsoleOut("из очереди получения cMessageTransmitter");
-                    return this.qToRead.Dequeue();
+                    if (this.qToRead.Count > 0)
+                    {
+                        this.TestConsoleOut("из очереди получения cMessageTransmitter");
+                        return this.qToRead.Dequeue();
+                    }
+                    else return null;
                 }
-                else return null;
             }
         }
 

@@ -234,7 +234,8 @@ namespace FenriLia.RTDevices
                         // alInNotCoded is cleared right after this, so the message must not rely
                         // on that list staying filled.
                         Message = new cMessage(this, new cObject(), alInNotCoded);
-                        qToRead.Enqueue(Message);
+                        // Read takes the same lock on the caller's thread.
+                        lock (qToRead) qToRead.Enqueue(Message);
                         flagReceived = true;
                         TestConsoleOut(";" + Message + ";DECODED");
                         alInNotCoded.Clear();
@@ -255,7 +256,8 @@ namespace FenriLia.RTDevices
             if (WriteSeq == eTypesWriteSequence.None) throw new Exception("WriteSeq not initiallized");
             do 
             { 
-                cMessage Mess = qToWrite.Count > 0 ? qToWrite.Dequeue() : null;
+                cMessage Mess;
+                lock (qToWrite) Mess = qToWrite.Count > 0 ? qToWrite.Dequeue() : null;
                 TestConsoleOut((Mess != null ? Mess.ToString() : "Empty") + ";;From Queue");
                 if (Mess != null)
                 {
