@@ -279,12 +279,15 @@ namespace FenriLia
                 }
                 if (TestMode_File)
                 {
-                    // A file logging flag with no writer assigned silently writes nothing. Each
-                    // read of swTest takes lockerFile, but the WriteLine itself runs outside the
-                    // lock, so writes from several threads onto one StreamWriter can interleave.
-                    if (swTest != null)
+                    // A file logging flag with no writer assigned silently writes nothing. The
+                    // check and the WriteLine run under lockerFile, so threads sharing the writer
+                    // and its locker write one line at a time.
+                    lock (lockerFile)
                     {
-                        swTest.WriteLine(i);
+                        if (swTest != null)
+                        {
+                            swTest.WriteLine(i);
+                        }
                     }
                 }
             }
