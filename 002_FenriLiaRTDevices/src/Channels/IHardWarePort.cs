@@ -224,6 +224,9 @@ namespace FenriLia.RTDevices.Channels
 
         public bool Open()
         {
+            // Like the serial port, Open first closes a socket left from an earlier open.
+            if (Sock != null)
+                Close();
             try
             {
                 if (epServer != null)
@@ -266,6 +269,8 @@ namespace FenriLia.RTDevices.Channels
             catch (SocketException ex)
             {
                 TestConsoleOut("Ошибка при установлении связи: " + ex.Message);
+                // The socket that failed to connect is released.
+                Close();
                 return false;
             }
         }
@@ -274,11 +279,11 @@ namespace FenriLia.RTDevices.Channels
         {
             try
             {
-                // Close returns false when nothing is connected, so the Permanent shutdown path
-                // then leaves IsOpenPut set.
-                if (Sock != null && Sock.Connected)
+                // A socket whose peer has dropped is closed too. Close returns false only when
+                // there is no socket, so the Permanent shutdown path then leaves IsOpenPut set.
+                if (Sock != null)
                 {
-                    Sock.Disconnect(false);
+                    if (Sock.Connected) Sock.Disconnect(false);
                     Sock.Close(); // Возможно лишнее
                     Sock = null;
                     TestConsoleOut("Отсоединились");
